@@ -1,5 +1,3 @@
-using Common.Controller;
-using CommonAudio;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

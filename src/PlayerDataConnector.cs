@@ -1,5 +1,3 @@
-using GameDataEditor;
-using Stores;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;

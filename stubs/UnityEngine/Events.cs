@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Events: listeners run in order; an exception from one is logged and
+// the rest still run, as in Unity. Not Unity.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events {
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase {
+        protected static void Run(Action call) {
+            try {
+                call();
+            } catch (Exception e) {
+                Debug.LogException(e);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) Run(() => call()); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToArray()) Run(() => call(arg0)); }
+    }
+}

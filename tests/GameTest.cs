@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the program anew on its own data folder, through the player's scenes.
+/// </summary>
+public abstract class GameTest : IDisposable {
+    protected readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest() {
+        Directory.CreateDirectory(dataDirectory);
+        Application.persistentDataPath = dataDirectory;
+        GameManager.applicationDirectory = dataDirectory;
+    }
+
+    protected static GameManager Game { get { return GameManager.Instance; } }
+
+    /// <summary>A new start of the program: the game's statics as a new process has them.</summary>
+    protected static void StartGame() {
+        GameManager.secondChanceUsed = false;
+        GameManager.videoCompleted = false;
+        GameManager.starCount = 0;
+        GameManager.gamePlayAmountForAds = 0;
+        GameManager.nightMode = false;
+        GameManager.adsQueueAction.Clear();
+        UnityEngine.Random.InitState(7);
+        // started by the player (next commit)
+    }
+
+    /// <summary>What the program printed while the action ran.</summary>
+    protected static string Output(Action action) {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try {
+            action();
+        } finally {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    public void Dispose() {
+        Engine.Reset();
+        Directory.Delete(dataDirectory, true);
+    }
+}
