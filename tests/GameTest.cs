@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,7 +30,12 @@ public abstract class GameTest : IDisposable {
         GameManager.nightMode = false;
         GameManager.adsQueueAction.Clear();
         UnityEngine.Random.InitState(7);
-        // started by the player (next commit)
+        Program.Start();
+    }
+
+    /// <summary>The components of that type on active objects, in creation order.</summary>
+    protected static List<T> All<T>() where T : Component {
+        return Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c).ToList();
     }
 
     /// <summary>What the program printed while the action ran.</summary>
