@@ -38,6 +38,39 @@ public abstract class GameTest : IDisposable {
         return Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c).ToList();
     }
 
+    /// <summary>Starts anew with that many levels unlocked, as saved progress.</summary>
+    protected static void StartGame(int unlockedLevels) {
+        StartGame();
+        Game.pData.SetInt("unlockedLevelCount", unlockedLevels);
+        Game.pData.Save();
+        StartGame();
+    }
+
+    /// <summary>Chooses the level on the strip and presses the start button.</summary>
+    protected static void Play(int level) {
+        Game.menuManager.sr.horizontalNormalizedPosition = (level - 1) * 0.1094788f;
+        Assert.True(Engine.Click("PlayButton"));
+        Engine.Frame();
+        Assert.Equal("Level" + level, Game.currentScene.name);
+    }
+
+    protected static RoadBehavior Road(int index) { return All<RoadBehavior>()[index]; }
+
+    /// <summary>Runs frames until the condition holds; fails after that many seconds.</summary>
+    protected static void RunUntil(Func<bool> condition, float seconds = 30f) {
+        for (int frame = 0; !condition(); frame++) {
+            Assert.True(frame < seconds * 60, "condition not reached in " + seconds + " s");
+            Engine.Frame();
+        }
+    }
+
+    /// <summary>Touches the screen where the camera shows the car.</summary>
+    protected static void Tap(Component target) {
+        Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+        Engine.Tap(p.x, p.y);
+        Engine.Frame();
+    }
+
     /// <summary>What the program printed while the action ran.</summary>
     protected static string Output(Action action) {
         TextWriter console = Console.Out;
