@@ -71,6 +71,15 @@ public abstract class GameTest : IDisposable {
         Engine.Frame();
     }
 
+    /// <summary>Stops a car of the right-driving road on the crossing, so the next car driving up hits it.</summary>
+    protected static void CrashAtTheCrossing() {
+        MovingObject car = null;
+        RunUntil(() => (car = Road(0).movingObjects.FirstOrDefault(c => c.transform.position.x > -0.4f && c.transform.position.x < 0f)) != null);
+        Tap(car);
+        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(true);
+        RunUntil(() => Game.IsCrashed);
+    }
+
     /// <summary>What the program printed while the action ran.</summary>
     protected static string Output(Action action) {
         TextWriter console = Console.Out;

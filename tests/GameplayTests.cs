@@ -144,15 +144,6 @@ public class GameplayTests : GameTest {
         Assert.All(Road(0).movingObjects, car => Assert.False(car.headlights.gameObject.activeSelf));
     }
 
-    /// <summary>Stops a car of the right-driving road on the crossing, so the next car driving up hits it.</summary>
-    static void CrashAtTheCrossing() {
-        MovingObject car = null;
-        RunUntil(() => (car = Road(0).movingObjects.FirstOrDefault(c => c.transform.position.x > -0.4f && c.transform.position.x < 0f)) != null);
-        Tap(car);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(true);
-        RunUntil(() => Game.IsCrashed);
-    }
-
     [Fact]
     public void J7_ACrashSavesTheRunAndShowsTheResultPanels() {
         StartGame();
@@ -211,5 +202,59 @@ public class GameplayTests : GameTest {
         Engine.Frame();
         Assert.Equal("MenuScene", Game.currentScene.name);
         Assert.True(All<LevelButton>()[0].lockImage.activeSelf == false && All<LevelButton>()[1].lockImage.activeSelf);
+    }
+
+    /// <summary>Starts Level1 with a star limit of 1 and crashes after the first point.</summary>
+    static void CrashWithOneStar() {
+        Game.levelProperties[0].oneStarLimit = 1;
+        Play(1);
+        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        RunUntil(() => Game.LocalPoints == 1);
+        CrashAtTheCrossing();
+    }
+
+    [Fact]
+    public void J8_TheRewardedVideoBuysOneSecondChance() {
+        StartGame();
+        CrashWithOneStar();
+        Engine.Run(2.9f);
+        Assert.False(Game.hud.secondChancePanel.gameObject.activeSelf);
+        RunUntil(() => Game.hud.secondChancePanel.gameObject.activeSelf, 0.2f);
+        Assert.False(Game.hud.endGameMessagePanel.gameObject.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Engine.Run(1f);
+        Assert.InRange(Game.hud.secondChancePanel.imageToFill.fillAmount, 0.72f, 0.76f);
+
+        Assert.Contains("[ads] rewarded video shown", Output(() => Assert.True(Engine.Click("PlayVideoButton"))));
+        Engine.Frame();
+        Assert.Equal("Level1", Game.currentScene.name);
+        Assert.False(Game.IsCrashed);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1, Game.LocalPoints);
+        Assert.Equal(1, GameManager.starCount);
+        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        Engine.Run(0.5f);
+        Assert.Equal("Level1", Game.currentScene.name);
+
+        CrashAtTheCrossing();
+        Engine.Run(3.1f);
+        Assert.False(Game.hud.secondChancePanel.gameObject.activeSelf);
+        Assert.True(Game.hud.endGameMessagePanel.gameObject.activeSelf);
+        Assert.StartsWith("GREAT JOB", Game.hud.endGameMessagePanel.messageText.text);
+    }
+
+    [Fact]
+    public void J8_TheOfferRunsOutOrIsDeclinedToTheMenu() {
+        StartGame();
+        CrashWithOneStar();
+        Engine.Run(3.1f + 4.1f);
+        Assert.Equal("MenuScene", Game.currentScene.name);
+        Assert.False(Game.hud.secondChancePanel.gameObject.activeSelf);
+
+        CrashWithOneStar();
+        Engine.Run(3.1f);
+        Assert.True(Engine.Click("SecondChanceBackButton"));
+        Engine.Frame();
+        Assert.Equal("MenuScene", Game.currentScene.name);
     }
 }
