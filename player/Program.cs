@@ -70,7 +70,7 @@ public static class Program {
         return true;
     }
 
-    /// <summary>Prints the scene: active texts, buttons and cars (at their screen pixel), and whether music plays.</summary>
+    /// <summary>Prints the scene: active texts, buttons (level cards with their stars and selection) and cars (at their screen pixel), and whether music plays.</summary>
     static void Show() {
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name + ", time scale " + Time.timeScale);
         foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy)) {
@@ -81,7 +81,9 @@ public static class Program {
             if (button) {
                 Image image = go.GetComponent<Image>();
                 string sprite = image && image.sprite ? " [" + image.sprite.name + "]" : string.Empty;
-                Console.WriteLine("  button " + go.name + sprite + (button.interactable ? string.Empty : " (locked)"));
+                LevelButton card = go.GetComponent<LevelButton>();
+                string stars = card ? " stars " + card.stars.Count(star => star.activeSelf) + (card.selectedFrame.activeSelf ? " (selected)" : string.Empty) : string.Empty;
+                Console.WriteLine("  button " + go.name + sprite + (button.interactable ? string.Empty : " (locked)") + stars);
             }
             if (car) {
                 Vector3 p = Camera.main.WorldToScreenPoint(car.transform.position);
