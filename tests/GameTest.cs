@@ -56,6 +56,9 @@ public abstract class GameTest : IDisposable {
 
     protected static RoadBehavior Road(int index) { return All<RoadBehavior>()[index]; }
 
+    /// <summary>Lets the up-driving road's spawner bring cars or not, so cars of the other road can pass alone.</summary>
+    protected static void UpRoadSpawns(bool spawning) { Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(spawning); }
+
     /// <summary>Runs frames until the condition holds; fails after that many seconds.</summary>
     protected static void RunUntil(Func<bool> condition, float seconds = 30f) {
         for (int frame = 0; !condition(); frame++) {
@@ -76,7 +79,7 @@ public abstract class GameTest : IDisposable {
         MovingObject car = null;
         RunUntil(() => (car = Road(0).movingObjects.FirstOrDefault(c => c.transform.position.x > -0.4f && c.transform.position.x < 0f)) != null);
         Tap(car);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(true);
+        UpRoadSpawns(true);
         RunUntil(() => Game.IsCrashed);
     }
 

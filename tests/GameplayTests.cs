@@ -3,6 +3,14 @@ using UnityEngine;
 using Xunit;
 
 public class GameplayTests : GameTest {
+    /// <summary>Level1's star limits, lowered so that a few cars reach them.</summary>
+    static void StarLimits(int one, int two, int three) {
+        LevelProperty limits = Game.levelProperties[0];
+        limits.oneStarLimit = one;
+        limits.twoStarLimit = two;
+        limits.threeStarLimit = three;
+    }
+
     [Fact]
     public void J2_TheStripSelectsALevelAndTheButtonsLoadIt() {
         StartGame(3);
@@ -63,7 +71,7 @@ public class GameplayTests : GameTest {
     public void J4_ATapStopsACarAndTheNextSendsItOn() {
         StartGame();
         Play(1);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         MovingObject car = null;
         RunUntil(() => (car = Road(0).movingObjects.FirstOrDefault()) && car.transform.position.x > -2f);
         Tap(car);
@@ -90,12 +98,9 @@ public class GameplayTests : GameTest {
     [Fact]
     public void J5_ACarLeavingTheCrosswalkScoresAndLightsStars() {
         StartGame();
-        LevelProperty limits = Game.levelProperties[0];
-        limits.oneStarLimit = 1;
-        limits.twoStarLimit = 2;
-        limits.threeStarLimit = 3;
+        StarLimits(1, 2, 3);
         Play(1);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         RunUntil(() => Game.LocalPoints == 1);
         Assert.Equal(1, Game.pData.GetInt("Points"));
         Assert.Equal("1", Game.hud.pointsText.text);
@@ -120,7 +125,7 @@ public class GameplayTests : GameTest {
     public void J6_ACarLeavingItsRoadGoesBackToItsPool() {
         StartGame();
         Play(1);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         MovingObject car = null;
         RunUntil(() => (car = Road(0).movingObjects.FirstOrDefault()) != null);
         RunUntil(() => !car.gameObject.activeSelf);
@@ -147,12 +152,10 @@ public class GameplayTests : GameTest {
     [Fact]
     public void J7_ACrashSavesTheRunAndShowsTheResultPanels() {
         StartGame();
-        LevelProperty limits = Game.levelProperties[0];
-        limits.oneStarLimit = 1;
-        limits.twoStarLimit = 2;
+        StarLimits(1, 2, 30);
         Play(1);
         GameManager.secondChanceUsed = true;
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         RunUntil(() => Game.LocalPoints == 2);
         CrashAtTheCrossing();
 
@@ -192,7 +195,7 @@ public class GameplayTests : GameTest {
         StartGame();
         Play(1);
         GameManager.secondChanceUsed = true;
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         CrashAtTheCrossing();
         Assert.Equal(1, Game.pData.GetInt("unlockedLevelCount"));
         Engine.Run(3.1f);
@@ -206,9 +209,9 @@ public class GameplayTests : GameTest {
 
     /// <summary>Starts Level1 with a star limit of 1 and crashes after the first point.</summary>
     static void CrashWithOneStar() {
-        Game.levelProperties[0].oneStarLimit = 1;
+        StarLimits(1, 20, 30);
         Play(1);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         RunUntil(() => Game.LocalPoints == 1);
         CrashAtTheCrossing();
     }
@@ -232,7 +235,7 @@ public class GameplayTests : GameTest {
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, Game.LocalPoints);
         Assert.Equal(1, GameManager.starCount);
-        Road(1).GetComponentsInChildren<Spawner>()[0].SetSpawning(false);
+        UpRoadSpawns(false);
         Engine.Run(0.5f);
         Assert.Equal("Level1", Game.currentScene.name);
 
