@@ -19,7 +19,6 @@ namespace UnityEngine {
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public override bool Equals(object o) { return o is Vector2 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode(); }
-        public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ")"; }
     }
 
     public struct Vector3 {
@@ -39,7 +38,6 @@ namespace UnityEngine {
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public override bool Equals(object o) { return o is Vector3 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-        public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
     }
 
     public struct Color {
@@ -55,7 +53,7 @@ namespace UnityEngine {
 
     public enum KeyCode { None, A, C, S, X }
 
-    public enum RuntimePlatform { LinuxPlayer, OSXPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { LinuxPlayer, OSXPlayer, IPhonePlayer }
 
     public static class Mathf {
         public const float Deg2Rad = (float) (System.Math.PI / 180.0);
