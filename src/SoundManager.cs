@@ -107,7 +107,7 @@ public class SoundManager : MonoBehaviour {
     }
 
     public void PlaySound(AudioSource source) {
-        backgroundMusicSource.Play();
+        source.Play();
     }
 
     public void PlayCrashSound() {

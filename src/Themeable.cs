@@ -10,8 +10,8 @@ public class Themeable : MonoBehaviour{
     public string themeGroupId;
 
     /// <summary>
-    /// UpdateTheme runs here, so the game manager and its visual manager must already exist when
-    /// this Awake fires.
+    /// UpdateTheme runs here, so the sprite is only themed when the game manager and its visual
+    /// manager already exist as this Awake fires; otherwise it is left as it is.
     /// </summary>
     protected virtual void Awake()
     {
@@ -33,10 +33,12 @@ public class Themeable : MonoBehaviour{
         if(gameManager == null)
         {
             Debug.Log("game manager null");
+            return;
         }
         else if(gameManager.visualManager == null)
         {
             Debug.Log("visual manager null");
+            return;
         }
         Sprite sprite = gameManager.visualManager.GetSprite(themeGroupId);
         // Restores the earlier size after the swap so the new sprite does not change the drawn

@@ -25,7 +25,7 @@ public class ThemeableUI : Themeable
     {
         GameManager gameManager = GameManager.Instance;
         Sprite sprite = null;
-        if(themeGroupId != null && themeGroupId != string.Empty)
+        if(themeGroupId != null && themeGroupId != string.Empty && gameManager != null && gameManager.visualManager != null)
         {
             // An empty prefix uses themeGroupId as the key unchanged.
             if(prefix != null && !prefix.Equals(string.Empty))

@@ -88,6 +88,9 @@ public class MenuTests : GameTest {
         Assert.Equal("sound_off", menu.soundButton.GetComponent<Image>().sprite.name);
         Engine.Click("MusicButton");
         Assert.False(Game.soundManager.audioSource.isPlaying);
+        AudioSource effect = Game.soundManager.InitializeSoundFXAudioSource(Game.soundManager.gameObject, SoundManager.MixerGroups.SoundFx);
+        Game.soundManager.PlaySound(effect);
+        Assert.True(effect.isPlaying);
         Assert.Equal("music_off", menu.musicButton.GetComponent<Image>().sprite.name);
         NewPlayerData saved = new NewPlayerData();
         saved.Load();
@@ -181,6 +184,14 @@ public class MenuTests : GameTest {
 
     [Fact]
     public void J13_TheThemeDressesTheLevelHudShopAndCars() {
+        GameObject early = new GameObject("Early");
+        early.SetActive(false);
+        early.AddComponent<SpriteRenderer>();
+        early.AddComponent<Themeable>().themeGroupId = "background";
+        string output = Output(() => early.SetActive(true));
+        Assert.Contains("game manager null", output);
+        Assert.DoesNotContain("Exception", output);
+
         StartGame();
         VisualManager visuals = Game.visualManager;
         var keys = new[] { "background", "theme_preview", "crosswalk", "road_border", "road_texture", "ui_bar_full", "ui_popup_background_white", "shop_coins_border", "shop_panel_background", "random_item1", "random_item5", "item1", "item18_shadow" };
