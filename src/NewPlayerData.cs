@@ -58,13 +58,16 @@ public class NewPlayerData {
                 Save();
                 return false;
             }
-            FileStream file = File.Open(destination, FileMode.Open);
+            using FileStream file = File.Open(destination, FileMode.Open);
 
             //Retrieve object
             NewPlayerData data = formatter.Deserialize(file) as NewPlayerData;
 
             //Ints
             ints = data.ints;
+
+            //Int lists
+            intLists = data.intLists;
 
             if (data.levelStatistics != null && data.levelStatistics.Count == 10) {
                 levelStatistics = data.levelStatistics;

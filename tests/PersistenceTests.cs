@@ -12,6 +12,7 @@ public class PersistenceTests : GameTest {
         saved.SetInt("Points", 40);
         saved.SetInt("musicOn", 0);
         saved.GetUnlockedItemIds().Add(7);
+        saved.playerData.intLists["scores"] = new List<int> { 4, 9 };
         NewPlayerData.PlayerLevelStatistics level = saved.GetLevelStatistics(2);
         level.played = true;
         level.starCount = 2;
@@ -25,6 +26,7 @@ public class PersistenceTests : GameTest {
         Assert.Equal(0, loaded.GetInt("musicOn"));
         Assert.Equal(1, loaded.GetInt("soundOn"));
         Assert.Equal(new List<int> { 0, 1, 2, 7 }, loaded.GetUnlockedItemIds());
+        Assert.Equal(new List<int> { 4, 9 }, loaded.playerData.intLists["scores"]);
         Assert.True(loaded.ItemIsUnlocked(7));
         Assert.False(loaded.ItemIsUnlocked(8));
         NewPlayerData.PlayerLevelStatistics statistics = loaded.GetLevelStatistics(2);
