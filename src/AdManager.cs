@@ -325,6 +325,9 @@ public class AdManager : MonoBehaviour
     /// </summary>
     private void Enqueue(System.Action a)
     {
-        GameManager.adsQueueAction.Enqueue(a);
+        lock (GameManager.adsQueueAction)
+        {
+            GameManager.adsQueueAction.Enqueue(a);
+        }
     }
 }

@@ -172,10 +172,8 @@ public class GameManager : MonoBehaviour {
                 hud.endGameMessagePanel.gameObject.SetActive(false);
             }
 
-            // MenuSceneLoaded may run twice on a menu load: here and again after this block.
-            if (currentScene.name.Equals("MenuScene")) {
-                MenuSceneLoaded();
-            } else {
+            // The menu itself is handled once, after this block, second chance or not.
+            if (!currentScene.name.Equals("MenuScene")) {
                 menuManager.gameObject.SetActive(false);
                 // Every level load, including a replay, counts toward the interstitial threshold.
                 gamePlayAmountForAds++;
@@ -502,9 +500,15 @@ public class GameManager : MonoBehaviour {
             menuManager.CloseInGameTutorial();
         }
 
-        // Only one queued action runs per frame.
-        if (adsQueueAction.Count > 0) {
-            adsQueueAction.Dequeue()();
+        // Only one queued action runs per frame; ad callbacks enqueue under the same lock.
+        Action queuedAction = null;
+        lock (adsQueueAction) {
+            if (adsQueueAction.Count > 0) {
+                queuedAction = adsQueueAction.Dequeue();
+            }
+        }
+        if (queuedAction != null) {
+            queuedAction();
         }
     }
 

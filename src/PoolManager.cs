@@ -30,15 +30,16 @@ public class PoolManager : MonoBehaviour
 
     public void Init()
     {
-        try
+        Dictionary<int, ObjectPool>.ValueCollection collection = indexPoolMap.Values;
+        foreach (ObjectPool pool in collection)
         {
-            Dictionary<int, ObjectPool>.ValueCollection collection = indexPoolMap.Values;
-            foreach (ObjectPool pool in collection)
+            // A pool that fails to fill stays empty; the pools after it are still filled.
+            try
             {
                 pool.Init();
             }
+            catch { }
         }
-        catch { }
     }
 
     /// <summary>
