@@ -186,7 +186,7 @@ public class AdManager : MonoBehaviour
     {
         // Retrying after 5 seconds avoids a tight request loop. The retry is queued rather than
         // invoked directly because ad callbacks may not arrive on Unity's main thread.
-        Enqueue(new System.Action(() => Invoke("RequestBanner", 5)));
+        Enqueue(() => Invoke("RequestBanner", 5));
     }
 
     public void BannerOpened(System.Object sender, System.EventArgs args)
@@ -210,7 +210,7 @@ public class AdManager : MonoBehaviour
 
     public void InterstitialFailedToLoad(System.Object sender, AdFailedToLoadEventArgs args)
     {
-        Enqueue(new System.Action(() => Invoke("RequestInterstitial", 5)));
+        Enqueue(() => Invoke("RequestInterstitial", 5));
     }
 
     public void InterstitialOpened(System.Object sender, System.EventArgs args)
@@ -218,11 +218,11 @@ public class AdManager : MonoBehaviour
     }
     public void InterstitialClosed(System.Object sender, System.EventArgs args)
     {
-        Enqueue(new System.Action(() => 
+        Enqueue(() =>
         {
             RequestInterstitial();
             GameManager.gamePlayAmountForAds = 0;
-        }));
+        });
     }
 
     public void InterstitialLeftApplication(System.Object sender, System.EventArgs args)
@@ -238,17 +238,17 @@ public class AdManager : MonoBehaviour
         GameManager.videoCompleted = true;
         GameManager.secondChanceUsed = true;
         Debug.Log("REWARDED_VIDEO_COMPLETED");
-        Enqueue(new System.Action(() => 
+        Enqueue(() =>
         {
             RequestRewardBasedVideo();
             // Reloading the current scene restarts the level as the second chance.
             GameManager.Instance.LoadScene(GameManager.Instance.currentScene.name);
-        }));
+        });
     }
 
     public void HandleRewardBasedVideoClosed(System.Object sender, System.EventArgs args)
     {
-        Enqueue(new System.Action(() => 
+        Enqueue(() =>
         {
             RequestRewardBasedVideo();
             Debug.Log("REWARDED_VIDEO_CLOSED : " + GameManager.videoCompleted);
@@ -257,7 +257,7 @@ public class AdManager : MonoBehaviour
             {
                 GameManager.Instance.LoadScene("MenuScene");
             }
-        }));
+        });
     }
 
     public void HandleRewardBasedVideoLoaded(System.Object sender, System.EventArgs args)
@@ -266,11 +266,11 @@ public class AdManager : MonoBehaviour
 
     public void HandleRewardBasedVideoFailedToLoad(System.Object sender, AdFailedToLoadEventArgs args)
     {
-        Enqueue(new System.Action(() => 
+        Enqueue(() =>
         {
             Invoke("RequestRewardBasedVideo", 5);
             Debug.Log("REWARDED_REQUESTED_AGAIN");
-        }));
+        });
     }
 
     public void HandleRewardBasedVideoOpened(System.Object sender, System.EventArgs args)

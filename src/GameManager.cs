@@ -310,26 +310,26 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void CreateOtherPanels() {
 
-        uiCamera = Instantiate(uiCamera) as Camera;
+        uiCamera = Instantiate(uiCamera);
         mainCamera = Camera.main;
 
-        poolManager = Instantiate(poolManager) as PoolManager;
-        visualManager = Instantiate(visualManager) as VisualManager;
+        poolManager = Instantiate(poolManager);
+        visualManager = Instantiate(visualManager);
         visualManager.ThemeLoaderTest("TestTheme");
         visualManager.ApplyTheme();
-        menuManager = Instantiate(menuManagerPrefab) as MenuManager;
+        menuManager = Instantiate(menuManagerPrefab);
         // adManager is still the prefab at this point, so an interstitial attempt is swallowed by
         // the try block.
         MenuSceneLoaded();
         pData.SetInt("Points", pData.GetInt("Points"));
 
-        hudCanvas = Instantiate(hudCanvas) as Canvas;
+        hudCanvas = Instantiate(hudCanvas);
         hudCanvas.worldCamera = uiCamera;
         if (!hud) {
             hud = hudCanvas.GetComponent<HUDManager>();
         }
         try {//prevent error during pool usage
-            adManager = Instantiate(adManager) as AdManager;
+            adManager = Instantiate(adManager);
             adManager.gameObject.SetActive(true);
         } catch (Exception e) {
             Debug.LogException(e);

@@ -11,7 +11,7 @@ public class RoadBehavior : MonoBehaviour {
 
     private void Awake() {
         if (partyParticles) {
-            partyParticles = (ParticleSystem)Instantiate(partyParticles);
+            partyParticles = Instantiate(partyParticles);
         }
     }
 

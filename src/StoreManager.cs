@@ -28,7 +28,7 @@ public class StoreManager : MonoBehaviour {
             Sprite itemSpriteShadow = gameManager.visualManager.GetSprite(spriteName + "_shadow");
             int itemPrice = itemPrices[i];
 
-            ShopItemUI shopItem = (ShopItemUI) Instantiate(shopItemPrototype);
+            ShopItemUI shopItem = Instantiate(shopItemPrototype);
             shopItem.transform.SetParent(contentContainer.transform, false);
 
             shopItem.setItemId(i+1);
