@@ -102,11 +102,9 @@ public class GameManager : MonoBehaviour {
             // Any missing HUD reference or level property is swallowed, so points keep counting
             // even when the display cannot be updated.
             try {
-                int i = 1;
                 try {
                     foreach (Text t in hud.midPointsTexts) {
                         t.text = string.Empty + LocalPoints;
-                        i++;
                     }
                 } catch {
                     //text not set
@@ -624,8 +622,7 @@ public class GameManager : MonoBehaviour {
             pData.SetInt("highscore", LocalPoints);
         }
 
-        int points = pData.GetInt("highscore");
-        pData.SetInt("highscore", points);
+        pData.SetInt("highscore", pData.GetInt("highscore"));
         pData.Save();
 
         // Level statistics are changed in place and written by the Save call at the end.

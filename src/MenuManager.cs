@@ -62,16 +62,6 @@ public class MenuManager : MonoBehaviour
         // with 16 levels it is 8000 wide.
         contentRt.sizeDelta = new Vector2(500f * GameManager.Instance.levelCount, contentRt.sizeDelta.y);
 
-        float myx = (500f * GameManager.Instance.levelCount);
-        float padding = 425f;
-        float childWidth = 500f;
-        float otherPadding = (myx - padding - 310) / GameManager.Instance.levelCount;
-
-        float leftPaddingNorm = padding  / myx;
-        float rightPaddingNorm = 310 / myx;
-        float childWidthNorm = childWidth / myx;
-        float remainingContentWidth = 1f - leftPaddingNorm - rightPaddingNorm;
-
         sr.horizontalNormalizedPosition = 0;
 
         int lastPos = 1;

@@ -30,8 +30,7 @@ public class PoolManager : MonoBehaviour
 
     public void Init()
     {
-        Dictionary<int, ObjectPool>.ValueCollection collection = indexPoolMap.Values;
-        foreach (ObjectPool pool in collection)
+        foreach (ObjectPool pool in indexPoolMap.Values)
         {
             // A pool that fails to fill stays empty; the pools after it are still filled.
             try
@@ -70,8 +69,7 @@ public class PoolManager : MonoBehaviour
     /// </summary>
     public void PutBack(MovingObject obj)
     {
-        Dictionary<int, ObjectPool>.ValueCollection collection = indexPoolMap.Values;
-        foreach (ObjectPool pool in collection)
+        foreach (ObjectPool pool in indexPoolMap.Values)
         {
             if (pool.PutBack(obj))
             {

@@ -48,7 +48,6 @@ public class Spawner : MonoBehaviour {
             unlockedItemCount = GameManager.Instance.pData.GetInt("unlockedItemCount");
         }
         if (unlockedItemCount == 0) return;
-        int totalItemCount = GameManager.Instance.pData.GetInt("unlockedItemCount");
         int randItemIndex = Random.Range(0, unlockedItemCount);
         int actualLoadIndex = GameManager.Instance.pData.GetUnlockedItemIds()[randItemIndex];
 
