@@ -24,15 +24,15 @@ public class AntiSpawner : MonoBehaviour
     {
         if (callbacks != null)
         {
-            RoadBehavior rb = GetComponentInParent<RoadBehavior>();
+            RoadBehavior road = GetComponentInParent<RoadBehavior>();
 
-            MovingObject mv = collision.gameObject.GetComponent<MovingObject>();
+            MovingObject movingObject = collision.gameObject.GetComponent<MovingObject>();
 
             // Only objects still tracked by the parent road are returned. Removing them first
             // prevents a second exit from returning the same object twice.
-            if (mv && rb && rb.movingObjects.Contains(mv))
+            if (movingObject && road && road.movingObjects.Contains(movingObject))
             {
-                rb.movingObjects.Remove(mv);
+                road.movingObjects.Remove(movingObject);
                 callbacks.Invoke(collision.gameObject.GetComponent<TCGameObject>());
             }
         }

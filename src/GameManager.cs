@@ -313,7 +313,7 @@ public class GameManager : MonoBehaviour {
 
         poolManager = Instantiate(poolManager);
         visualManager = Instantiate(visualManager);
-        visualManager.ThemeLoaderTest("TestTheme");
+        visualManager.LoadTheme("TestTheme");
         visualManager.ApplyTheme();
         menuManager = Instantiate(menuManagerPrefab);
         // adManager is still the prefab at this point, so an interstitial attempt is swallowed by

@@ -64,7 +64,7 @@ public class MenuManager : MonoBehaviour
 
         sr.horizontalNormalizedPosition = 0;
 
-        int lastPos = 1;
+        int lastSelected = 1;
 
         sr.onValueChanged.AddListener((Vector2 newPos) =>
         {
@@ -92,12 +92,12 @@ public class MenuManager : MonoBehaviour
 
             // The cards are only restyled when the chosen level actually changes, because this
             // listener fires on every scroll frame.
-            if(lastPos != selected)
+            if(lastSelected != selected)
             {
-                SetLevelSelected(lastPos - 1, false);
+                SetLevelSelected(lastSelected - 1, false);
 
-                lastPos = selected;
-                currentlySelectedLevel = lastPos;
+                lastSelected = selected;
+                currentlySelectedLevel = lastSelected;
 
                 SetLevelSelected(currentlySelectedLevel - 1, true);
 
@@ -210,22 +210,22 @@ public class MenuManager : MonoBehaviour
             }
         });
 
-        int first = GameManager.Instance.pData.GetInt("unlockedLevelCount");
-        // Clamping to first - 1 turns the count into the 0-based index of the last unlocked card;
-        // with 3 unlocked it gives index 2. If the count is 0 or less, the upper bound falls below
-        // 0 and Clamp returns first - 1.
-        first = Mathf.Clamp(first, 0, first - 1);
+        int lastUnlocked = GameManager.Instance.pData.GetInt("unlockedLevelCount");
+        // Clamping to the count - 1 turns it into the 0-based index of the last unlocked card; with
+        // 3 unlocked it gives index 2. If the count is 0 or less, the upper bound falls below 0 and
+        // Clamp returns the count - 1.
+        lastUnlocked = Mathf.Clamp(lastUnlocked, 0, lastUnlocked - 1);
 
-        Debug.Log("unlocked level : " + first);
+        Debug.Log("unlocked level : " + lastUnlocked);
 
-        var selected = sr.normalizedPosition;
+        var scrollPosition = sr.normalizedPosition;
         // This scrolls to the last unlocked card using the same per-card step as the selection
         // listener.
-        selected.x = first * 0.1094788f;
+        scrollPosition.x = lastUnlocked * 0.1094788f;
 
-        sr.normalizedPosition = selected;
+        sr.normalizedPosition = scrollPosition;
 
-        SetLevelSelected(first , true);
+        SetLevelSelected(lastUnlocked , true);
     }
 
     /// <summary>

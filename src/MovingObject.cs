@@ -16,7 +16,7 @@ public class MovingObject : MonoBehaviour {
     public RoadBehavior movingOn;
     private ParticleSystem sparkleParticle;
     private Vector3 sparkleParticleDiff = Vector3.zero;
-    private Vector3 sparkParticleRotDIff = Vector3.zero;
+    private Vector3 sparkleParticleRotDiff = Vector3.zero;
 
 
     private void OnEnable() {
@@ -104,7 +104,7 @@ public class MovingObject : MonoBehaviour {
                 pos.y = sumPoint.y;
                 sparkleParticle.transform.position = pos;
                 sparkleParticleDiff = transform.position - sparkleParticle.transform.position;
-                sparkParticleRotDIff = transform.eulerAngles - sparkleParticle.transform.eulerAngles;
+                sparkleParticleRotDiff = transform.eulerAngles - sparkleParticle.transform.eulerAngles;
                 sparkleParticle.Play();
             }
         } catch { }

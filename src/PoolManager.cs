@@ -21,8 +21,8 @@ public class PoolManager : MonoBehaviour
         
         foreach (MovingObject proto in objectPrototypes)
         {
-            ObjectPool o = new ObjectPool(proto, size);
-            indexPoolMap.Add(i++, o);
+            ObjectPool pool = new ObjectPool(proto, size);
+            indexPoolMap.Add(i++, pool);
         }
 
         Init();
@@ -48,8 +48,8 @@ public class PoolManager : MonoBehaviour
     {
         try
         {
-            ObjectPool o = indexPoolMap[index];
-            return o.Get();
+            ObjectPool pool = indexPoolMap[index];
+            return pool.Get();
         }
         catch { return null; }
     }

@@ -36,13 +36,13 @@ public class Spawner : MonoBehaviour {
         float time = Time.time;
         float diff = time - lastSpawnTime;
         if (diff >= nextSpawnDuration) {
-            SpawnTest();
+            Spawn();
             nextSpawnDuration = UnityEngine.Random.Range(minSpawnDuration, maxSpawnDuration);
             lastSpawnTime = time;
         }
     }
 
-    public void SpawnTest() {
+    public void Spawn() {
         int unlockedItemCount = 0;
         if(GameManager.Instance.pData.GetInt("unlockedItemCount") !=0) {
             unlockedItemCount = GameManager.Instance.pData.GetInt("unlockedItemCount");

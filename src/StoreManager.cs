@@ -57,9 +57,9 @@ public class StoreManager : MonoBehaviour {
 
 
     private void OnEnable() {
-        Vector2 okk = scrollRect.normalizedPosition;
-        okk.y = 1.0f;
-        scrollRect.normalizedPosition = okk;
+        Vector2 scrollPosition = scrollRect.normalizedPosition;
+        scrollPosition.y = 1.0f;
+        scrollRect.normalizedPosition = scrollPosition;
     }
 
     private void UpdateUnlockState() {

@@ -42,7 +42,7 @@ public class VisualManager : MonoBehaviour
     /// Dictionary.Add throws on an existing key, so a second call on the same instance fails at the
     /// first key unless the map is cleared.
     /// </summary>
-    public void ThemeLoaderTest(string themeName)
+    public void LoadTheme(string themeName)
     {
         string themeFolder = "Themes/" + themeName + "/";
         //load background
@@ -91,33 +91,33 @@ public class VisualManager : MonoBehaviour
         //load ui
         string ui = themeFolder + "UI/";
         // Stored as "ui_" plus the name, matching ThemeableUI's default prefix.
-        string[] uielements = {"bar_empty", "bar_full", "best_score", "star", "background", "store", "progressbar_background", "progressbar_fillbar",
+        string[] uiElements = {"bar_empty", "bar_full", "best_score", "star", "background", "store", "progressbar_background", "progressbar_fillbar",
         "popup_background_blue", "popup_background_white"
         };
-       foreach(string ui_ in uielements)
+       foreach(string uiElement in uiElements)
        {
-        string uiFile = ui + ui_;
+        string uiFile = ui + uiElement;
 
         sprite = Resources.Load<Sprite>(uiFile);
         if(!sprite){
-            Debug.Log("omg null : " + ui_);
+            Debug.Log("omg null : " + uiElement);
             // Missing UI files are skipped, so GetSprite returns null for them.
             continue;
         }
 
         allSprites.Add(sprite);
-        nameSpriteMap.Add("ui_" + ui_, sprite);
+        nameSpriteMap.Add("ui_" + uiElement, sprite);
     }
 
     string shop = themeFolder + "Shop/";
-    string[] shopElement = {"coins_border", "price_background", "item_bigger_background", 
+    string[] shopElements = {"coins_border", "price_background", "item_bigger_background", 
     "item_smaller_background", "background", "panel_background"
     };
 
     // Keys get a "shop_" prefix, e.g. "shop_coins_border".
-    foreach(string shopElement_ in shopElement)
+    foreach(string shopElement in shopElements)
     {
-        string fileName = shop + shopElement_;
+        string fileName = shop + shopElement;
 
         sprite = Resources.Load<Sprite>(fileName);
         if(!sprite)
@@ -126,7 +126,7 @@ public class VisualManager : MonoBehaviour
             continue;
         }
         allSprites.Add(sprite);
-        nameSpriteMap.Add("shop_" + shopElement_, sprite);
+        nameSpriteMap.Add("shop_" + shopElement, sprite);
     }
 
     string randomItems = themeFolder + "RandomItems/";
