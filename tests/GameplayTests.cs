@@ -12,7 +12,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J2_TheStripSelectsALevelAndTheButtonsLoadIt() {
+    public void TheStripSelectsALevelAndTheButtonsLoadIt() {
         StartGame(3);
         MenuManager menu = Game.menuManager;
         menu.sr.horizontalNormalizedPosition = 0.12f;
@@ -37,7 +37,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J3_ALevelStartsAfreshAndSpawnsUnlockedCarsOnBothRoads() {
+    public void ALevelStartsAfreshAndSpawnsUnlockedCarsOnBothRoads() {
         StartGame(2);
         Game.LocalPoints = 5;
         GameManager.starCount = 2;
@@ -68,7 +68,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J4_ATapStopsACarAndTheNextSendsItOn() {
+    public void ATapStopsACarAndTheNextSendsItOn() {
         StartGame();
         Play(1);
         UpRoadSpawns(false);
@@ -96,7 +96,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J5_ACarLeavingTheCrosswalkScoresAndLightsStars() {
+    public void ACarLeavingTheCrosswalkScoresAndLightsStars() {
         StartGame();
         StarLimits(1, 2, 3);
         Play(1);
@@ -122,7 +122,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J6_ACarLeavingItsRoadGoesBackToItsPool() {
+    public void ACarLeavingItsRoadGoesBackToItsPool() {
         StartGame();
         Play(1);
         UpRoadSpawns(false);
@@ -135,7 +135,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J15_Level7IsTheNightLevel() {
+    public void Level7IsTheNightLevel() {
         StartGame(10);
         Play(7);
         Engine.Frame();
@@ -150,7 +150,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J7_ACrashSavesTheRunAndShowsTheResultPanels() {
+    public void ACrashSavesTheRunAndShowsTheResultPanels() {
         StartGame();
         StarLimits(1, 2, 30);
         Play(1);
@@ -191,7 +191,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J7_ACrashWithoutStarsShowsTheEndPanelAndKeepsTheLevelsLocked() {
+    public void ACrashWithoutStarsShowsTheEndPanelAndKeepsTheLevelsLocked() {
         StartGame();
         Play(1);
         GameManager.secondChanceUsed = true;
@@ -217,7 +217,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J8_TheRewardedVideoBuysOneSecondChance() {
+    public void TheRewardedVideoBuysOneSecondChance() {
         StartGame();
         CrashWithOneStar();
         Engine.Run(2.9f);
@@ -247,7 +247,7 @@ public class GameplayTests : GameTest {
     }
 
     [Fact]
-    public void J8_TheOfferRunsOutOrIsDeclinedToTheMenu() {
+    public void TheOfferRunsOutOrIsDeclinedToTheMenu() {
         StartGame();
         CrashWithOneStar();
         Engine.Run(3.1f + 4.1f);

@@ -16,7 +16,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J1_StartShowsTheMenuWithTheSavedProgress() {
+    public void StartShowsTheMenuWithTheSavedProgress() {
         string output = Output(StartGame);
         MenuManager menu = Game.menuManager;
         Assert.True(menu.gameObject.activeInHierarchy);
@@ -42,7 +42,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J9_TheShopSellsItemsForPoints() {
+    public void TheShopSellsItemsForPoints() {
         StartGame();
         Game.pData.SetInt("Points", 250);
         Assert.True(Engine.Click("ShopButton"));
@@ -78,7 +78,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J10_SettingsAndTutorialInTheMenuAndInALevel() {
+    public void SettingsAndTutorialInTheMenuAndInALevel() {
         StartGame();
         MenuManager menu = Game.menuManager;
         Assert.True(Engine.Click("SettingsButton"));
@@ -144,7 +144,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J11_BannerAtStartAndAnInterstitialAfterThreePlays() {
+    public void BannerAtStartAndAnInterstitialAfterThreePlays() {
         Assert.Contains("[ads] banner shown", Output(StartGame));
         Assert.Contains("[ads] interstitial shown", ThreePlaysAndBack());
         Assert.Equal(0, GameManager.gamePlayAmountForAds);
@@ -159,7 +159,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J12_RemoveAdsIsBoughtOnlyWhenTheStoreTakesPayment() {
+    public void RemoveAdsIsBoughtOnlyWhenTheStoreTakesPayment() {
         StartGame();
         string output = Output(() => {
             Assert.True(Engine.Click("RemoveAdsButton"));
@@ -183,7 +183,7 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
-    public void J13_TheThemeDressesTheLevelHudShopAndCars() {
+    public void TheThemeDressesTheLevelHudShopAndCars() {
         GameObject early = new GameObject("Early");
         early.SetActive(false);
         early.AddComponent<SpriteRenderer>();
