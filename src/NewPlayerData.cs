@@ -75,7 +75,6 @@ public class NewPlayerData {
 
             unlockedItemIds = data.unlockedItemIds;
 
-            file.Close();
             return true;
         }catch(FileNotFoundException) {
             Save();
